@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine.UI;
 
 /// <summary>
-/// Not referenced in the code shown.
+/// The circle of each stage, c1 for stage 1; CircleScript listens to its answers.
 /// </summary>
 public enum Stage
 { c1, c2, c3, c4, c5, c6, c7 }

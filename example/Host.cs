@@ -32,6 +32,7 @@ public static class Host
                     return "The button " + words[1] + " is hidden and can't be pressed.";
                 }
                 pressed.script.GetType().GetMethod(words[1]).Invoke(pressed.script, null);
+                Engine.Frame(Step); // the frame that handles the click, as Unity's would
                 break;
             case "key":
                 Engine.Frame(Step, key: true);

@@ -126,7 +126,7 @@ public class GameTests
         Animator tobias = Find("Tobias").GetComponent<Animator>();
         Run("tap");
         Assert.Equal("", Text("DialogueText"));
-        Assert.Contains("played: Talk x1", Run("press Talk", "wait 0.02"));
+        Assert.Contains("played: Talk x1", Run("press Talk"));
         Assert.Equal("H", Text("DialogueText"));
         Assert.True(Shows("DialoguePanel") && tobias.GetBool("isRelax"));
         Run("tap");
@@ -151,7 +151,7 @@ public class GameTests
         PlayerPrefs.Load();
         SceneManager.LoadScene("InGame");
         Animator tobias = Find("Tobias").GetComponent<Animator>();
-        Run("press Talk", "wait 0.02");
+        Run("press Talk");
         Assert.True(Shows("DisconnectedSign"));
         int[] crazy = { 0, 8, 13, 14, 15, 16 };
         for (int line = 0; line < 18; line++)

@@ -175,8 +175,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns a 0-based index. Once all seven have been drawn the set empties, so a stage can
-    /// repeat only after every stage has come up once.
+    /// Returns a 0-based index. Once all seven have been drawn the set empties but for the stage on
+    /// screen, so a stage can repeat only after every stage has come up once.
     /// </summary>
     int GetRandomIncompleteStage()
     {
@@ -185,6 +185,8 @@ public class GameManager : MonoBehaviour
         {
             completedStages.Clear();
         }
+        // The stage on screen counts as shown, the opening one too, so it is never drawn at once.
+        completedStages.Add(activeStage - 1);
 
         List<int> incompleteStages = new List<int>();
         // Covers indices 0 to 6, the seven stages.

@@ -90,13 +90,14 @@ public class GameTests
     public void SevenAnswersDrawEachStageOnceBeforeAnyRepeats()
     {
         SceneManager.LoadScene("InGame");
-        int[] drawn = Enumerable.Range(0, 8).Select(_ =>
+        // The opening stage and the next six are all seven; each later round goes on from the stage shown.
+        int[] shown = new[] { Stage }.Concat(Enumerable.Range(0, 18).Select(_ =>
         {
             Run("key", "press CorrectAnswerCircle" + numbers[Stage - 1], "wait 0.2");
             return Stage;
-        }).ToArray();
-        Assert.Equal(7, drawn.Take(7).Distinct().Count());
-        Assert.Equal(800, GameManager.Instance.score);
+        })).ToArray();
+        foreach (int round in new[] { 0, 6, 12 }) Assert.Equal(7, shown.Skip(round).Take(7).Distinct().Count());
+        Assert.Equal(1800, GameManager.Instance.score);
     }
 
     [Fact]

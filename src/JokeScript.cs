@@ -75,11 +75,11 @@ public class JokeScript : MonoBehaviour
     public void ChangeStage(int stageIndex)
     {
         // A stage index of 0 becomes stage number 1.
-        int activeStageIndex = stageIndex + 1; // Add 1 to align with the stage numbers in GameManager
+        int stageNumber = stageIndex + 1; // Add 1 to align with the stage numbers in GameManager
         // Picking the current stage again leaves the dialogue unrestarted.
-        if (GameManager.Instance.activeStage != activeStageIndex)
+        if (GameManager.Instance.activeStage != stageNumber)
         {
-            GameManager.Instance.activeStage = activeStageIndex;
+            GameManager.Instance.activeStage = stageNumber;
             didDialogueStart = false; // Set didDialogueStart to false to restart the new stage's dialogue
         }
     }

@@ -34,7 +34,7 @@ public class JokeScript : MonoBehaviour
         {
             stageOptions[index].SetActive(true);
         }
-        else if (Input.anyKeyDown == true)
+        else if (Input.anyKeyDown)
         {
             // Any key skips the typing by stopping the coroutine and showing the full line.
             StopAllCoroutines();

@@ -55,7 +55,7 @@ public class JokeScript : MonoBehaviour
     void StartDialogue(int stageIndex)
     {
         didDialogueStart = true;
-        // Written here but never read in the code shown.
+        // Written here but never read.
         lineIndices[stageIndex] = 0;
         StartCoroutine(ShowLine(stageIndex));
     }
